@@ -1,0 +1,114 @@
+using System.IO;
+using System.Text;
+using CommLibs.Common;
+using CommLibs.Options;
+using Microsoft.Win32;
+using Xunit;
+
+namespace CommSuite.Tests {
+    public class CommonTests {
+        const string NetKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full";
+
+        [Fact]
+        public void NlsDataReadsTheLanguageFileAndFallsBackToTheDefault() {
+            string folder = Path.Combine(Path.GetDirectoryName(typeof(NlsData).Assembly.Location), "Nls");
+            string jpn = Path.Combine(folder, "jpn.txt");
+            using (new StateFiles("LanguageCode=jpn")) {
+                try {
+                    Assert.Equal("Show camera", new NlsData()["IDS_SHOWCAM_WPF"]);
+                    File.WriteAllLines(jpn, new[] { "IDS_SHOWCAM_WPF=カメラを表示" }, Encoding.UTF8);
+                    NlsData nls = new NlsData();
+                    Assert.Equal("カメラを表示", nls["IDS_SHOWCAM_WPF"]);
+                    Assert.Equal("IDS_NO_SUCH_TEXT", nls["IDS_NO_SUCH_TEXT"]);
+                }
+                finally {
+                    File.Delete(jpn);
+                }
+            }
+        }
+
+        [Fact]
+        public void DotNetCheckFollowsTheRegistry() {
+            object saved = Registry.GetValue(NetKey, "Install", null);
+            try {
+                Registry.SetValue(NetKey, "Install", 1);
+                Assert.True(CheckForDotNet.IsDotNetInstalled(DotNet.v4, "Test"));
+                Registry.SetValue(NetKey, "Install", 0);
+                Assert.False(CheckForDotNet.IsDotNetInstalled(DotNet.v4, "Test"));
+                Assert.False(CheckForDotNet.IsDotNetInstalled(DotNet.WindowsDesktopRuntime6, "Test"));
+            }
+            finally {
+                if (saved != null)
+                    Registry.SetValue(NetKey, "Install", saved);
+                else
+                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(NetKey.Substring(19), true))
+                        key.DeleteValue("Install", false);
+            }
+        }
+
+        [Fact]
+        public void StoredSettingsRoundTrip() {
+            using (var s = new StateFiles("InstPath=/opt/comm util")) {
+                StringBuilder text = new StringBuilder(1024);
+                Assert.True(DllInvoke.GetInstPath(text));
+                Assert.Equal("/opt/comm util", text.ToString());
+
+                string wav = Path.Combine(s.Dir, "a.wav");
+                Assert.False(DllInvoke.IsSoundFile());
+                Assert.False(DllInvoke.SetSoundFile(wav));
+                File.WriteAllBytes(wav, new byte[0]);
+                Assert.True(DllInvoke.SetSoundFile(wav));
+                text.Clear();
+                Assert.True(DllInvoke.IsSoundFile() && DllInvoke.GetSoundFile(text));
+                Assert.Equal(wav, text.ToString());
+
+                uint state = 7;
+                DllInvoke.GetTrayNotifyState(ref state);
+                Assert.Equal(7u, state);
+                DllInvoke.SetTrayNotifyState(1);
+                DllInvoke.GetTrayNotifyState(ref state);
+                Assert.Equal(1u, state);
+            }
+        }
+
+        [Fact]
+        public void OptionSwitchesToggleFromEachState() {
+            using (var s = new StateFiles("PopUpSupport=1", "PopUpState=0", "TrayIconSupport=1", "TrayIconState=5")) {
+                PopUp popUp = new PopUp();
+                Assert.True(popUp.OnOff());
+                Assert.Equal(1u, popUp.CurrentState);
+                Assert.True(popUp.OnOff());
+                Assert.Equal(0u, popUp.CurrentState);
+
+                TrayIcon tray = new TrayIcon();
+                Assert.False(tray.OnOff());
+                Assert.Equal(5u, tray.CurrentState);
+            }
+            using (var s = new StateFiles("TrayIconState=1")) {
+                TrayIcon tray = new TrayIcon();
+                Assert.False(tray.IsSupport());
+                Assert.False(tray.OnOff());
+                Assert.Equal("1", s.Read()["TrayIconState"]);
+                Assert.Equal(0xFFu, new PopUp().CurrentState);
+            }
+        }
+
+        [Fact]
+        public void FnKeyActionsNeedTheirFeature() {
+            using (var s = new StateFiles("FnKeySupport=1", "FnKeyState=2", "CamMuteSupport=0", "FnKeyText=Hotkey")) {
+                FnKey fnKey = new FnKey();
+                Assert.Equal(2u, fnKey.CurrentState);
+                Assert.False(fnKey.SetCamMute());
+                Assert.False(fnKey.SetSkype());
+                Assert.True(fnKey.SetOsd());
+                Assert.Equal(1u, fnKey.CurrentState);
+                Assert.Equal("Hotkey", fnKey.SetFnText("Fn"));
+            }
+            using (new StateFiles()) {
+                FnKey fnKey = new FnKey();
+                Assert.False(fnKey.SetOsd());
+                Assert.Equal("Fn", fnKey.SetFnText("Fn"));
+            }
+        }
+    }
+}
