@@ -4,7 +4,6 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Threading;
 using CommLibs.Audio.Driver;
-using Com.Evritra.Dm.CommLibs.UI;
 using System.Windows.Controls;
 using CommLibs.Common;
 using NSTrayCtrlNotify.Properties;

@@ -1,4 +1,3 @@
-using Com.Evritra.Dm.CommLibs.UI;
 using System.Windows;
 using CommLibs.Audio.Driver;
 using System.Windows.Forms;

@@ -2,13 +2,10 @@ using System.IO;
 using System.Text;
 using CommLibs.Common;
 using CommLibs.Options;
-using Microsoft.Win32;
 using Xunit;
 
 namespace CommSuite.Tests {
     public class CommonTests {
-        const string NetKey = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full";
-
         [Fact]
         public void NlsDataReadsTheLanguageFileAndFallsBackToTheDefault() {
             string folder = Path.Combine(Path.GetDirectoryName(typeof(NlsData).Assembly.Location), "Nls");
@@ -29,21 +26,11 @@ namespace CommSuite.Tests {
 
         [Fact]
         public void DotNetCheckFollowsTheRegistry() {
-            object saved = Registry.GetValue(NetKey, "Install", null);
-            try {
-                Registry.SetValue(NetKey, "Install", 1);
+            using (new DotNet4Key(1))
                 Assert.True(CheckForDotNet.IsDotNetInstalled(DotNet.v4, "Test"));
-                Registry.SetValue(NetKey, "Install", 0);
+            using (new DotNet4Key(0))
                 Assert.False(CheckForDotNet.IsDotNetInstalled(DotNet.v4, "Test"));
-                Assert.False(CheckForDotNet.IsDotNetInstalled(DotNet.WindowsDesktopRuntime6, "Test"));
-            }
-            finally {
-                if (saved != null)
-                    Registry.SetValue(NetKey, "Install", saved);
-                else
-                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(NetKey.Substring(19), true))
-                        key.DeleteValue("Install", false);
-            }
+            Assert.False(CheckForDotNet.IsDotNetInstalled(DotNet.WindowsDesktopRuntime6, "Test"));
         }
 
         [Fact]

@@ -44,4 +44,24 @@ namespace CommSuite.Tests {
             Directory.Delete(Dir, true);
         }
     }
+
+    /// <summary>Sets the registry value by which the .NET Framework 4 check finds the runtime (Mono's registry here), and puts it back.</summary>
+    public sealed class DotNet4Key : IDisposable {
+        const string Key = @"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full";
+        readonly object saved;
+
+        public DotNet4Key(int install) {
+            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(Key)) {
+                saved = key.GetValue("Install");
+                key.SetValue("Install", install);
+            }
+        }
+
+        public void Dispose() {
+            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(Key)) {
+                if (saved != null) key.SetValue("Install", saved);
+                else key.DeleteValue("Install", false);
+            }
+        }
+    }
 }
