@@ -236,11 +236,11 @@ unsigned int LaunchSettings2(void *hwnd)
     return 0;
 }
 
-/* Virtual-camera driver: installed now when "ManualInstall" is 1, else at the next restart. */
+/* Virtual-camera driver: installed now when "ManualInstallState" is 1, else at the next restart. */
 int InstallVCam(void)
 {
     int found;
-    if (read_uint("ManualInstall", &found) == 1)
+    if (read_uint("ManualInstallState", &found) == 1)
         return write_uint("VirtualCameraSupport", 1);
     return write_uint("VCamInstallPendingState", 1);
 }
