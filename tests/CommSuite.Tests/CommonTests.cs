@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Text;
 using CommLibs.Common;
@@ -95,6 +96,40 @@ namespace CommSuite.Tests {
                 FnKey fnKey = new FnKey();
                 Assert.False(fnKey.SetOsd());
                 Assert.Equal("Fn", fnKey.SetFnText("Fn"));
+            }
+        }
+
+        [Fact]
+        public void AboutVersionReadsTheUninstallEntry() {
+            const string key = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{88C6A6D9-324C-46E8-BA87-563D14021442}_is1";
+            UIntPtr hklm = (UIntPtr)0x80000002u;
+            StringBuilder text = new StringBuilder(1024);
+            int size = text.Capacity;
+            using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key))
+                k.SetValue("DisplayVersion", "2.5.1");
+            try {
+                Assert.True(DllInvoke.GetRegistrySZ(hklm, key, "DisplayVersion", text, ref size));
+                Assert.Equal("2.5.1", text.ToString());
+                Assert.Equal(5, size);
+                size = 5;
+                Assert.False(DllInvoke.GetRegistrySZ(hklm, key, "DisplayVersion", new StringBuilder(5), ref size));
+            }
+            finally {
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key);
+            }
+            size = 1024;
+            Assert.False(DllInvoke.GetRegistrySZ(hklm, key, "DisplayVersion", new StringBuilder(1024), ref size));
+        }
+
+        [Fact]
+        public void StartHousekeepingReappliesMuteAndRecordsSupport() {
+            using (var s = new StateFiles("CamMuteSupport=1", "CamMuteState=1", "CameraSupport=1")) {
+                new CommLibs.Camera.CamMute().UpdateCamMuteStatus();
+                DllInvoke.InitializeSupportRegistryEntries();
+                Assert.Equal("1", s.Read()["CamMuteState"]);
+                const string support = @"HKEY_CURRENT_USER\Software\EVRITRA\COMMUTIL\Support";
+                Assert.Equal(1, Microsoft.Win32.Registry.GetValue(support, "CamMute", null));
+                Assert.Equal(0, Microsoft.Win32.Registry.GetValue(support, "Beam", null));
             }
         }
     }

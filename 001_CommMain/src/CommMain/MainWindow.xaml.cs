@@ -239,7 +239,7 @@ namespace CommMain
                 var sfname = instPath + fname;
                 if (File.Exists(sfname))
                 {
-                    Process.Start(sfname);
+                    Process.Start(new ProcessStartInfo(sfname) { UseShellExecute = true });
                 }
             }
         }

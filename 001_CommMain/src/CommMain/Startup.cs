@@ -33,7 +33,7 @@ namespace CommMain
                 // 仮想カメラインストール
                 if (args[0].Equals("InstallVCam"))
                 {
-                    var dialog = new VirCamInst2();
+                    var dialog = new VirCamInst(null);
                     dialog.ShowDialog();
                 }
 

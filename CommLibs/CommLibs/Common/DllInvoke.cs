@@ -114,6 +114,21 @@ namespace CommLibs.Common
         public static void GetAutoBeamFormingWindowState(ref uint state) { GetFeatureState("AutoBeamFormingWindow", ref state); }
         internal static void SetAutoBeamFormingWindowState(uint state) { SetFeatureState("AutoBeamFormingWindow", state); }
 
+        /// <summary>Reads a REG_SZ value; size enters as the buffer's capacity and leaves as the text's length.</summary>
+        public static bool GetRegistrySZ(UIntPtr hive, string subKey, string valueName, StringBuilder buffer, ref int size)
+        {
+            Microsoft.Win32.RegistryKey root = hive == (UIntPtr)0x80000001u ? Microsoft.Win32.Registry.CurrentUser : Microsoft.Win32.Registry.LocalMachine;
+            using (Microsoft.Win32.RegistryKey key = root.OpenSubKey(subKey))
+            {
+                string value = key == null ? null : key.GetValue(valueName) as string;
+                if (value == null || value.Length >= size)
+                    return false;
+                buffer.Append(value);
+                size = value.Length;
+                return true;
+            }
+        }
+
         /// <summary>The folder of the running program, without a trailing separator.</summary>
         public static bool GetModulePath(StringBuilder path)
         {

@@ -1,6 +1,5 @@
 using CommLibs;
 using CommLibs.Common;
-using CommLibs.Protocol;
 
 using System.Windows;
 using System.Windows.Controls;

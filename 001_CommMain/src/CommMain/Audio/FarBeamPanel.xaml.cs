@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Media.Imaging;
 
-using CommLibs.Audio.XML;
-using CommLibsWpf.Common;
 
 namespace CommMain.Audio
 {

@@ -72,11 +72,11 @@ namespace CommMain.Audio
                 // precedence over low-mic.
                 LowMicCheck.Visibility = Visibility.Hidden;
 
-                if (keyNoise.currentState == 1)
+                if (keyNoise.CurrentState == 1)
                 {
                     KeySupCheck.IsChecked = true;
                 }
-                else if (keyNoise.currentState == 0)
+                else if (keyNoise.CurrentState == 0)
                 {
                     KeySupCheck.IsChecked = false;
                 }

@@ -49,7 +49,7 @@ namespace CommMain.Camera
                 var fName = "CU_" + instLang + ".htm";
                 if (File.Exists(fName))
                 {
-                    Process.Start(fName);
+                    Process.Start(new ProcessStartInfo(fName) { UseShellExecute = true });
                     return;
                 }
 
@@ -58,7 +58,7 @@ namespace CommMain.Camera
                 fName = "CU_STRINGS.htm";
                 if (File.Exists(fName))
                 {
-                    Process.Start(fName);
+                    Process.Start(new ProcessStartInfo(fName) { UseShellExecute = true });
                 }
             }
         }

@@ -70,7 +70,7 @@ namespace CommMain.Camera
 
 			Close();
 			// Only Now also closes the main window; Later leaves it open.
-			mainWindow.Close();
+			mainWindow?.Close();
 		}
 
 		/// <summary>

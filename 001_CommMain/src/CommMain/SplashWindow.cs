@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.CodeDom.Compiler;
 
-namespace Communications_Utility
+namespace CommMain.Othres
 {
     static class SplashWindow
     {

@@ -2,9 +2,9 @@ using System;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using CommImportLibrary;
+using CommLibs.Common;
 
-namespace Communications_Utility
+namespace CommMain.Othres
 {
     /// <summary>
     /// Interaction logic for AboutScreen.xaml
@@ -26,7 +26,7 @@ namespace Communications_Utility
             // buffer to the reader.
             int nSize = szBuffer.Capacity; 
 
-            bool bResult = CommDllClass.GetRegistrySZ(hiveMachine,
+            bool bResult = DllInvoke.GetRegistrySZ(hiveMachine,
                 "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\{88C6A6D9-324C-46E8-BA87-563D14021442}_is1",
                 "DisplayVersion",
                     szBuffer, ref nSize);
