@@ -7,6 +7,7 @@ using PWMUI;
 using CommOSD.Properties;
 using CommLibs.Camera;
 using CommLibs.Audio;
+using Driver = CommLibs.Audio.Driver;
 using CommLibs.Common;
 using System.ComponentModel;
 using System.Threading;

@@ -132,5 +132,21 @@ namespace CommSuite.Tests {
                 Assert.Equal(0, Microsoft.Win32.Registry.GetValue(support, "Beam", null));
             }
         }
+
+        [Fact]
+        public void StoredProgramsLaunchOnlyWhenTheirFileExists() {
+            using (var s = new StateFiles()) {
+                string script = Path.Combine(s.Dir, "main.sh"), ran = Path.Combine(s.Dir, "ran");
+                File.WriteAllText(script, "#!/bin/sh\ntouch '" + ran + "'\n");
+                System.Diagnostics.Process.Start("chmod", "+x '" + script + "'").WaitForExit();
+                Assert.False(new MainExe().IsSupport());
+                Assert.False(new MainExe().Launch());
+                File.AppendAllText(s.CommFunc, "MainExePath=" + script + "\nSkypePath=" + Path.Combine(s.Dir, "none") + "\n");
+                Assert.False(new Skype().Launch());
+                Assert.True(new MainExe().Launch());
+                for (int i = 0; i < 50 && !File.Exists(ran); i++) System.Threading.Thread.Sleep(20);
+                Assert.True(File.Exists(ran));
+            }
+        }
     }
 }
