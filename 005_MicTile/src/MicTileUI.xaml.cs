@@ -8,6 +8,7 @@ using System.Windows.Media;
 using System.Windows.Interop;
 using System.ServiceProcess;
 using Evritra.SimpleTap.AddOns;
+using Container = Evritra.SimpleTap.AddOns.Container;
 using StringTables = MicTile.StringTables;
 using System.ComponentModel;
 

@@ -57,6 +57,13 @@ namespace CommSuite.Tests {
             }
             using (new StateFiles("AutoBeamState=0"))
                 Assert.False(new AutoFarBeam().On());
+            // The choice that AutoBfInfoWindow stored (MicTile's auto quarter, FarBeamPanel's auto radio).
+            using (new StateFiles("AutoBeamFormingWindowState=1", "FortSupport=1")) {
+                uint choice = 0;
+                CommLibs.Common.DllInvoke.GetAutoBeamFormingWindowState(ref choice);
+                Assert.Equal(1u, choice);
+                Assert.True(CommLibs.Common.DllInvoke.IsFortSupport());
+            }
         }
 
         // LowMic.LowMicWork takes WPF delegate types, which do not load under Mono.
