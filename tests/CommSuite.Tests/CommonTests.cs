@@ -31,7 +31,18 @@ namespace CommSuite.Tests {
                 Assert.True(CheckForDotNet.IsDotNetInstalled(DotNet.v4, "Test"));
             using (new DotNet4Key(0))
                 Assert.False(CheckForDotNet.IsDotNetInstalled(DotNet.v4, "Test"));
-            Assert.False(CheckForDotNet.IsDotNetInstalled(DotNet.WindowsDesktopRuntime6, "Test"));
+            const string desktop = @"SOFTWARE\dotnet\Setup\InstalledVersions\x64\sharedfx\Microsoft.WindowsDesktop.App";
+            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(desktop))
+                key.SetValue("5.0.17", 1);
+            try {
+                Assert.False(CheckForDotNet.IsDotNetInstalled(DotNet.WindowsDesktopRuntime6, "Test"));
+                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(desktop))
+                    key.SetValue("6.0.36", 1);
+                Assert.True(CheckForDotNet.IsDotNetInstalled(DotNet.WindowsDesktopRuntime6, "Test"));
+            }
+            finally {
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(desktop);
+            }
         }
 
         [Fact]

@@ -26,9 +26,11 @@ namespace CommLibs.Common
         {
             if (version == DotNet.v4)
                 return Equals(Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full", "Install", null), 1);
-            // .NET 6 and later list each installed runtime version as a value of this key.
+            // The .NET installers list each installed runtime version as a value of this key, in
+            // the 32-bit view of the registry.
             string arch = Environment.Is64BitProcess ? "x64" : "x86";
-            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\dotnet\Setup\InstalledVersions\" + arch + @"\sharedfx\Microsoft.WindowsDesktop.App"))
+            using (RegistryKey machine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+            using (RegistryKey key = machine.OpenSubKey(@"SOFTWARE\dotnet\Setup\InstalledVersions\" + arch + @"\sharedfx\Microsoft.WindowsDesktop.App"))
             {
                 if (key != null)
                     foreach (string name in key.GetValueNames())
