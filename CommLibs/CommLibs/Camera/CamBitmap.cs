@@ -47,6 +47,7 @@ namespace CommLibs.Camera
         private static readonly CamBitmap instance = new CamBitmap();
         private readonly object frameLock = new object();
         private byte[] frame;
+        private byte[] spare;
         private uint width;
         private uint height;
         private bool isCamera;
@@ -138,10 +139,13 @@ namespace CommLibs.Camera
             {
                 if (width == 0)
                     return false;
-                byte[] next = new byte[width * height * 4];
-                if (!DllInvoke.CameraGetFrame(next, width, height))
+                if (spare == null || spare.Length != width * height * 4)
+                    spare = new byte[width * height * 4];
+                if (!DllInvoke.CameraGetFrame(spare, width, height))
                     return false;
-                frame = next;
+                byte[] drawn = frame;
+                frame = spare;
+                spare = drawn;
                 return true;
             }
         }
