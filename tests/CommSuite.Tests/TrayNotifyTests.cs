@@ -27,12 +27,17 @@ namespace CommSuite.Tests {
             }
         }
 
+        static string NewInstall(StateFiles s) {
+            string inst = Path.Combine(s.Dir, "inst");
+            Directory.CreateDirectory(inst);
+            File.AppendAllText(s.CommFunc, "InstPath=" + inst + "\n");
+            return inst;
+        }
+
         [Fact]
         public void OverlayNlsDrawsTheInUseTextOnTheBackground() {
             using (var s = new StateFiles()) {
-                string inst = Path.Combine(s.Dir, "inst");
-                Directory.CreateDirectory(inst);
-                File.AppendAllText(s.CommFunc, "InstPath=" + inst + "\n");
+                string inst = NewInstall(s);
                 RunOverlay(s, inst, "OVERLAY_NLS");
 
                 Assert.Equal("\\bgciu.bmp", Registry.GetValue(CiuKey, "CiuFile", null));
@@ -52,9 +57,7 @@ namespace CommSuite.Tests {
         [Fact]
         public void OtherArgumentOrMissingInstallPathWritesNothing() {
             using (var s = new StateFiles()) {
-                string inst = Path.Combine(s.Dir, "inst");
-                Directory.CreateDirectory(inst);
-                File.AppendAllText(s.CommFunc, "InstPath=" + inst + "\n");
+                string inst = NewInstall(s);
                 RunOverlay(s, inst, "OVERLAY");
                 File.WriteAllText(s.CommFunc, "InstPath=" + Path.Combine(s.Dir, "gone") + "\n");
                 RunOverlay(s, inst, "OVERLAY_NLS");

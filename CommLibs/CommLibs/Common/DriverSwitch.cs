@@ -23,11 +23,14 @@ namespace CommLibs.Common
 
         public uint CurrentState
         {
-            get
-            {
-                uint state = UNKNOWN;
-                return DllInvoke.GetFeatureState(feature, ref state) ? state : UNKNOWN;
-            }
+            get { return ReadState(feature); }
+        }
+
+        /// <summary>A driver value; UNKNOWN when the driver gives no answer.</summary>
+        internal static uint ReadState(string feature)
+        {
+            uint state = UNKNOWN;
+            return DllInvoke.GetFeatureState(feature, ref state) ? state : UNKNOWN;
         }
 
         /// <summary>Sets a state; false when the feature is unsupported or the driver refuses.</summary>

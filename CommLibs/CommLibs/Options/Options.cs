@@ -17,11 +17,7 @@ namespace CommLibs.Options
 
         public uint CurrentState
         {
-            get
-            {
-                uint state = DriverSwitch.UNKNOWN;
-                return DllInvoke.GetFeatureState("FnKey", ref state) ? state : DriverSwitch.UNKNOWN;
-            }
+            get { return DriverSwitch.ReadState("FnKey"); }
         }
 
         public bool SetOsd() { return IsSupport() && DllInvoke.SetFeatureState("FnKey", OSD); }

@@ -23,8 +23,7 @@ namespace CommLibs.Audio.Driver
         /// <summary>The current mode; 0xFF when the driver gives no answer.</summary>
         public uint GetFarBeamState()
         {
-            uint state = DriverSwitch.UNKNOWN;
-            return IsCmdSupport() && DllInvoke.GetFeatureState("FarBeam", ref state) ? state : DriverSwitch.UNKNOWN;
+            return IsCmdSupport() ? DriverSwitch.ReadState("FarBeam") : DriverSwitch.UNKNOWN;
         }
 
         public bool SetBeam() { return IsBeamSupport() && DllInvoke.SetFeatureState("FarBeam", BEAM); }
@@ -45,8 +44,7 @@ namespace CommLibs.Audio.Driver
         /// <summary>The mode that automatic beam has chosen (1 beam, 2 normal, 3 far).</summary>
         public uint GetFarBeamAtomic()
         {
-            uint mode = UNKNOWN;
-            return DllInvoke.GetFeatureState("AutoBeamMode", ref mode) ? mode : UNKNOWN;
+            return ReadState("AutoBeamMode");
         }
 
         /// <summary>True while automatic beam is on and steering the microphone.</summary>
