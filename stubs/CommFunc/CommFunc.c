@@ -70,7 +70,7 @@ static unsigned int read_uint(const char *name, int *found)
 {
     char buf[64];
     *found = read_value(name, buf, sizeof buf);
-    return *found ? (unsigned int)strtoul(buf, NULL, 0) : 0;
+    return *found ? (unsigned int)strtoul(buf, NULL, 10) : 0;
 }
 
 static int write_uint(const char *name, unsigned int value)
@@ -146,11 +146,13 @@ static double now_ms(void)
  * ("CameraBusy=1"), or for a size that the camera does not list in "CameraSizes". */
 int CameraStart(unsigned int width, unsigned int height)
 {
-    char sizes[LINE_MAX_LEN], wanted[32];
+    char sizes[LINE_MAX_LEN], wanted[32], *item = NULL;
     int found;
     snprintf(wanted, sizeof wanted, "%ux%u", width, height);
-    if (!IsFeatureSupport("Camera") || read_uint("CameraBusy", &found) != 0
-        || !read_value("CameraSizes", sizes, sizeof sizes) || strstr(sizes, wanted) == NULL)
+    if (IsFeatureSupport("Camera") && read_uint("CameraBusy", &found) == 0 && read_value("CameraSizes", sizes, sizeof sizes))
+        for (item = strtok(sizes, ", "); item != NULL && strcmp(item, wanted) != 0; item = strtok(NULL, ", "))
+            ;
+    if (item == NULL)
         return 0;
     write_uint("CamRegWidth", width);
     write_uint("CamRegHeight", height);
@@ -297,7 +299,7 @@ int PlaySoundFile(const char *path)
     while (fread(chunk, 1, 8, f) == 8) {
         size = le32(chunk + 4);
         if (memcmp(chunk, "fmt ", 4) == 0 && size >= 16 && fread(fmt, 1, 16, f) == 16) {
-            rate = le32(fmt + 8);
+            rate = (fmt[0] | fmt[1] << 8) == 1 ? le32(fmt + 8) : 0; /* format 1: PCM */
             fseek(f, (long)(size - 16 + (size & 1)), SEEK_CUR);
         } else if (memcmp(chunk, "data", 4) == 0 && rate != 0) {
             fclose(f);

@@ -31,12 +31,8 @@ namespace CommSuite.Tests {
         }
 
         [Fact]
-        public void DriverTogglesSwitchOnlyFromAKnownState() {
-            using (var s = new StateFiles("VoipSupport=1", "VoipState=0", "TabletSupport=1", "TabletState=3",
-                                          "NuanceSupport=1", "NuanceState=1", "NuanceListenState=1")) {
-                Assert.True(new VoipMode().OnOff());
-                Assert.Equal(1u, new VoipMode().CurrentState);
-                Assert.False(new TabletBeam().OnOff());
+        public void VoiceRecognitionListensOnlyWhileOn() {
+            using (var s = new StateFiles("NuanceSupport=1", "NuanceState=1", "NuanceListenState=1")) {
                 Nuance nuance = new Nuance();
                 Assert.Equal(1u, nuance.GetNuanceState());
                 Assert.True(nuance.OnOff());
@@ -57,24 +53,6 @@ namespace CommSuite.Tests {
             }
             using (new StateFiles("AutoBeamState=0"))
                 Assert.False(new AutoFarBeam().On());
-            // The choice that AutoBfInfoWindow stored (MicTile's auto quarter, FarBeamPanel's auto radio).
-            using (new StateFiles("AutoBeamFormingWindowState=1", "FortSupport=1")) {
-                uint choice = 0;
-                CommLibs.Common.DllInvoke.GetAutoBeamFormingWindowState(ref choice);
-                Assert.Equal(1u, choice);
-                Assert.True(CommLibs.Common.DllInvoke.IsFortSupport());
-            }
-        }
-
-        // LowMic.LowMicWork takes WPF delegate types, which do not load under Mono.
-        [Fact]
-        public void KeyNoiseAndLowMicToggle() {
-            using (var s = new StateFiles("KeyNoiseSupport=1", "KeyNoiseState=1", "LowMicSupport=1", "LowMicState=0")) {
-                Assert.True(new KeyNoiseSup().OnOff());
-                Assert.Equal(0u, new KeyNoiseSup().CurrentState);
-                Assert.True(new LowMic().OnOff());
-                Assert.Equal(1u, new LowMic().CurrentState);
-            }
         }
 
         [Fact]

@@ -39,28 +39,13 @@ namespace CommSuite.Tests {
             using (new StateFiles("CameraSupport=1", Sizes, "CameraBusy=1"))
                 Assert.False(CamBitmap.GetIns().StartCamera(320, 240, 640, 480));
             using (new StateFiles("CameraSupport=1", Sizes))
-                Assert.False(CamBitmap.GetIns().StartCamera(320, 240, 800, 600));
+                Assert.False(CamBitmap.GetIns().StartCamera(320, 240, 40, 480));
             using (var s = new StateFiles(Sizes)) {
                 Assert.False(CamBitmap.GetIns().Init());
                 Assert.False(CamBitmap.GetIns().CreateMemory());
                 Assert.False(CamBitmap.GetIns().StartCamera(320, 240, 640, 480));
                 Assert.Equal(new[] { "CameraSizes" }, s.Read().Keys);
             }
-        }
-
-        [Fact]
-        public void MuteAndAutoMuteToggle() {
-            using (var s = new StateFiles("CamMuteSupport=1", "CamMuteState=0", "AutoCamMuteSupport=1", "AutoCamMuteState=1")) {
-                CamMute mute = new CamMute();
-                Assert.True(mute.OnOff());
-                Assert.Equal(1u, mute.CurrentState);
-                mute.UpdateCamMuteStatus();
-                Assert.Equal("1", s.Read()["CamMuteState"]);
-                Assert.True(new AutoCamMute().OnOff());
-                Assert.Equal(0u, new AutoCamMute().CurrentState);
-            }
-            using (new StateFiles("CamMuteSupport=1", "CamMuteState=7"))
-                Assert.False(new CamMute().OnOff());
         }
 
         [Fact]

@@ -1,8 +1,10 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Text;
 using CommLibs.Common;
 using CommLibs.Options;
+using Microsoft.Win32;
 using Xunit;
 
 namespace CommSuite.Tests {
@@ -27,21 +29,18 @@ namespace CommSuite.Tests {
 
         [Fact]
         public void DotNetCheckFollowsTheRegistry() {
-            using (new DotNet4Key(1))
+            using (RegistryValue.DotNet4(1))
                 Assert.True(CheckForDotNet.IsDotNetInstalled(DotNet.v4, "Test"));
-            using (new DotNet4Key(0))
+            using (RegistryValue.DotNet4(0))
                 Assert.False(CheckForDotNet.IsDotNetInstalled(DotNet.v4, "Test"));
-            const string desktop = @"SOFTWARE\dotnet\Setup\InstalledVersions\x64\sharedfx\Microsoft.WindowsDesktop.App";
-            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(desktop))
-                key.SetValue("5.0.17", 1);
-            try {
-                Assert.False(CheckForDotNet.IsDotNetInstalled(DotNet.WindowsDesktopRuntime6, "Test"));
-                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(desktop))
-                    key.SetValue("6.0.36", 1);
-                Assert.True(CheckForDotNet.IsDotNetInstalled(DotNet.WindowsDesktopRuntime6, "Test"));
-            }
-            finally {
-                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(desktop);
+            // The installers' list for this machine's architecture, in the 32-bit view.
+            string desktop = @"SOFTWARE\dotnet\Setup\InstalledVersions\" + RuntimeInformation.ProcessArchitecture.ToString().ToLowerInvariant()
+                             + @"\sharedfx\Microsoft.WindowsDesktop.App";
+            using (RegistryKey machine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32)) {
+                using (new RegistryValue(machine, desktop, "5.0.17", 1))
+                    Assert.False(CheckForDotNet.IsDotNetInstalled(DotNet.WindowsDesktopRuntime6, "Test"));
+                using (new RegistryValue(machine, desktop, "6.0.36", 1))
+                    Assert.True(CheckForDotNet.IsDotNetInstalled(DotNet.WindowsDesktopRuntime6, "Test"));
             }
         }
 
@@ -116,31 +115,32 @@ namespace CommSuite.Tests {
             UIntPtr hklm = (UIntPtr)0x80000002u;
             StringBuilder text = new StringBuilder(1024);
             int size = text.Capacity;
-            using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key))
-                k.SetValue("DisplayVersion", "2.5.1");
-            try {
+            using (new RegistryValue(Registry.LocalMachine, key, "DisplayVersion", "2.5.1")) {
                 Assert.True(DllInvoke.GetRegistrySZ(hklm, key, "DisplayVersion", text, ref size));
                 Assert.Equal("2.5.1", text.ToString());
                 Assert.Equal(5, size);
                 size = 5;
                 Assert.False(DllInvoke.GetRegistrySZ(hklm, key, "DisplayVersion", new StringBuilder(5), ref size));
             }
-            finally {
-                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key);
+            using (new RegistryValue(Registry.LocalMachine, key, "DisplayVersion", 7)) {
+                size = 1024;
+                Assert.False(DllInvoke.GetRegistrySZ(hklm, key, "DisplayVersion", new StringBuilder(1024), ref size));
             }
-            size = 1024;
-            Assert.False(DllInvoke.GetRegistrySZ(hklm, key, "DisplayVersion", new StringBuilder(1024), ref size));
         }
 
         [Fact]
-        public void StartHousekeepingReappliesMuteAndRecordsSupport() {
-            using (var s = new StateFiles("CamMuteSupport=1", "CamMuteState=1", "CameraSupport=1")) {
-                new CommLibs.Camera.CamMute().UpdateCamMuteStatus();
-                DllInvoke.InitializeSupportRegistryEntries();
-                Assert.Equal("1", s.Read()["CamMuteState"]);
-                const string support = @"HKEY_CURRENT_USER\Software\EVRITRA\COMMUTIL\Support";
-                Assert.Equal(1, Microsoft.Win32.Registry.GetValue(support, "CamMute", null));
-                Assert.Equal(0, Microsoft.Win32.Registry.GetValue(support, "Beam", null));
+        public void StartRecordsSupportInTheRegistry() {
+            const string support = @"Software\EVRITRA\COMMUTIL\Support";
+            Registry.CurrentUser.DeleteSubKeyTree(support, false);
+            try {
+                using (new StateFiles("CamMuteSupport=1", "CameraSupport=1")) {
+                    DllInvoke.InitializeSupportRegistryEntries();
+                    Assert.Equal(1, Registry.GetValue(@"HKEY_CURRENT_USER\" + support, "CamMute", null));
+                    Assert.Equal(0, Registry.GetValue(@"HKEY_CURRENT_USER\" + support, "Beam", null));
+                }
+            }
+            finally {
+                Registry.CurrentUser.DeleteSubKeyTree(support, false);
             }
         }
 

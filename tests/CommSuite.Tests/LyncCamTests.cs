@@ -30,12 +30,18 @@ namespace CommSuite.Tests {
 
         [Fact]
         public void MonitorCameraIsTriedOnlyWithoutIntegratedCamera() {
+            string[] cameras = { "device=Lenovo Monitor Integrated Camera", "device=Lenovo EasyCamera",
+                                 "device=Camera Plus (VGA Resolution Maximum)", "active=Camera Plus (VGA Resolution Maximum)" };
             using (var s = new StateFiles()) {
-                File.WriteAllLines(s.Lync, new[] { "device=Lenovo Monitor Integrated Camera", "device=Lenovo EasyCamera",
-                                                   "device=Camera Plus (VGA Resolution Maximum)",
-                                                   "active=Camera Plus (VGA Resolution Maximum)" });
+                File.WriteAllLines(s.Lync, cameras);
                 StateFiles.RunMain(Program, "start");
                 Assert.Contains("active=Lenovo Monitor Integrated Camera", File.ReadAllLines(s.Lync));
+            }
+            using (var s = new StateFiles()) {
+                File.WriteAllLines(s.Lync, cameras);
+                File.AppendAllLines(s.Lync, new[] { "device=Integrated Camera" });
+                StateFiles.RunMain(Program, "start");
+                Assert.Contains("active=Integrated Camera", File.ReadAllLines(s.Lync));
             }
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Microsoft.Win32;
 using Xunit;
 
 // The stand-ins read their state files from process-wide environment variables.
@@ -45,22 +46,31 @@ namespace CommSuite.Tests {
         }
     }
 
-    /// <summary>Sets the registry value by which the .NET Framework 4 check finds the runtime (Mono's registry here), and puts it back.</summary>
-    public sealed class DotNet4Key : IDisposable {
-        const string Key = @"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full";
+    /// <summary>Sets one registry value (Mono's registry here) for a test, and puts back what was there.</summary>
+    public sealed class RegistryValue : IDisposable {
+        readonly RegistryKey root;
+        readonly string key, name;
         readonly object saved;
 
-        public DotNet4Key(int install) {
-            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(Key)) {
-                saved = key.GetValue("Install");
-                key.SetValue("Install", install);
+        public RegistryValue(RegistryKey root, string key, string name, object value) {
+            this.root = root;
+            this.key = key;
+            this.name = name;
+            using (RegistryKey k = root.CreateSubKey(key)) {
+                saved = k.GetValue(name);
+                k.SetValue(name, value);
             }
         }
 
+        /// <summary>The value by which the .NET Framework 4 check finds the runtime.</summary>
+        public static RegistryValue DotNet4(int install) {
+            return new RegistryValue(Registry.LocalMachine, @"SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full", "Install", install);
+        }
+
         public void Dispose() {
-            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(Key)) {
-                if (saved != null) key.SetValue("Install", saved);
-                else key.DeleteValue("Install", false);
+            using (RegistryKey k = root.CreateSubKey(key)) {
+                if (saved != null) k.SetValue(name, saved);
+                else k.DeleteValue(name, false);
             }
         }
     }

@@ -19,7 +19,7 @@ namespace CommSuite.Tests {
             string cwd = Environment.CurrentDirectory;
             Environment.CurrentDirectory = s.Dir;
             try {
-                using (new DotNet4Key(1))
+                using (RegistryValue.DotNet4(1))
                     StateFiles.RunMain(Startup, arg);
             }
             finally {

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using Microsoft.Win32;
 
 namespace CommLibs.Common
@@ -28,7 +29,7 @@ namespace CommLibs.Common
                 return Equals(Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\NET Framework Setup\NDP\v4\Full", "Install", null), 1);
             // The .NET installers list each installed runtime version as a value of this key, in
             // the 32-bit view of the registry.
-            string arch = Environment.Is64BitProcess ? "x64" : "x86";
+            string arch = RuntimeInformation.ProcessArchitecture.ToString().ToLowerInvariant();
             using (RegistryKey machine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
             using (RegistryKey key = machine.OpenSubKey(@"SOFTWARE\dotnet\Setup\InstalledVersions\" + arch + @"\sharedfx\Microsoft.WindowsDesktop.App"))
             {

@@ -13,7 +13,6 @@ namespace CommLibs.Common
     {
         private const string COMMFUNC = "CommFunc.dll";
         internal const uint S_OK = 0;
-        internal const uint E_FAIL = 0x80004005;
 
         #region CommFunc.dll
         [DllImport(COMMFUNC, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Auto, SetLastError = false)]

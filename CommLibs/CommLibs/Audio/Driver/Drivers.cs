@@ -70,8 +70,6 @@ namespace CommLibs.Audio.Driver
     /// <summary>Automatic voice recognition: 1 = enabled; GetNuanceState 1 = listening now.</summary>
     public class Nuance : DriverSwitch
     {
-        public const uint LISTEN = 1;
-
         public Nuance() : base("Nuance") { }
 
         public uint GetNuanceState()
