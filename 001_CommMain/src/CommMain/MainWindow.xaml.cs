@@ -109,11 +109,11 @@ namespace CommMain
             if (audioTab == null)
             {
                 // Invoke blocks the worker until the UI thread is idle and has created the audio
-                // tab there.
+                // tab there, unless a selection of the tab created it first.
                 AudioTab.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle,
                     new Action(() =>
                     {
-                        audioTab = new AudioTab2();
+                        audioTab ??= new AudioTab2();
                         AudioTab.Content = audioTab;
                     }));
             }

@@ -341,8 +341,8 @@ namespace CommMain.Audio
                 }
                 else
                 {
-                    radioState = BEAM;
-                    MicImg.Source = micBeamImg;
+                    // The driver kept its mode: the panel is read again from it.
+                    Initialize();
                 }
             }
         }
@@ -374,8 +374,8 @@ namespace CommMain.Audio
                 }
                 else
                 {
-                    radioState = NORMAL;
-                    MicImg.Source = micNormalImg;
+                    // The driver kept its mode: the panel is read again from it.
+                    Initialize();
                 }
             }
         }
@@ -407,8 +407,8 @@ namespace CommMain.Audio
                 }
                 else
                 {
-                    radioState = FAR;
-                    MicImg.Source = micFarImg;
+                    // The driver kept its mode: the panel is read again from it.
+                    Initialize();
                 }
             }
         }

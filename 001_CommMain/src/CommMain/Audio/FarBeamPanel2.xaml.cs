@@ -420,14 +420,10 @@ namespace CommMain.Audio
                 }
                 else
                 {
-                    // The mode is recorded and the icon changed even when the driver call fails,
-                    // so the panel shows the requested mode rather than the driver's actual one.
-                    // The worker is only told on success.
-                    radioState = BEAM;
-
+                    // When the driver call fails, the panel is read again from the driver, so it
+                    // shows the driver's actual mode and a later click tries again.
                     // エラー時の理由は不明
-                    // ビーム時画像
-                    MicImg.Source = micBeamImg;
+                    Initialize();
                 }
             }
         }
@@ -451,11 +447,8 @@ namespace CommMain.Audio
                 }
                 else
                 {
-                    radioState = NORMAL;
-
                     // エラー時の理由は不明
-                    // 標準時画像
-                    MicImg.Source = micNormalImg;
+                    Initialize();
                 }
             }
         }
@@ -479,11 +472,8 @@ namespace CommMain.Audio
                 }
                 else
                 {
-                    radioState = FAR;
-
                     // エラー時の理由は不明
-                    // 遠達時画像
-                    MicImg.Source = micFarImg;
+                    Initialize();
                 }
             }
         }
@@ -507,11 +497,8 @@ namespace CommMain.Audio
                 }
                 else
                 {
-                    radioState = VR;
-
                     // エラー時の理由は不明
-                    // 音声認識時画像にしておく
-                    MicImg.Source = micVoiceRecImg;
+                    Initialize();
                 }
             }
         }

@@ -199,7 +199,7 @@ namespace CommMain.Audio
                 // back through SetVolume.
                 flg = false;
                 SpeakerSlider.IsEnabled = true;
-                PlayTest.IsEnabled = true;
+                PlayTest.IsEnabled = currentSoundFile != null;
                 SpeakerSlider.Value = vol.CurrentVolume;
                 flg = true;
             }
@@ -246,17 +246,15 @@ namespace CommMain.Audio
                 return;
             }
 
-            // A new player is created on each click, so the status check below only sees this
-            // fresh instance.
-            player = new SoundPlayer ( currentSoundFile.ToString() );
-            
-            if ( player.CurrentStatus )
+            // The player of the last click is asked, so a second click stops its sound.
+            if ( player != null && player.CurrentStatus )
             {
                 player.Stop();
                 this.StopTimer();
             }
             else
             {                
+                player = new SoundPlayer ( currentSoundFile.ToString() );
                 player.Play();
                 this.StartTimer();
             }
@@ -291,7 +289,8 @@ namespace CommMain.Audio
             {
                 eh = new EventHandler ( this.CheckStopedStatus );
             }
-            // The handler is removed in StopTimer, so each start adds it exactly once.
+            // Removed first, so a start while the timer still runs does not add it twice.
+            timer.Tick -= eh;
             timer.Tick += eh;
             // Polls every 500 ms for the end of playback.
             timer.Interval = 500;

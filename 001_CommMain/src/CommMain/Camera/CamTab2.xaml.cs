@@ -171,7 +171,7 @@ namespace CommMain.Camera
 				this.CamModePanel.Visibility = Visibility.Collapsed;
 			}
 			// Mutex
-			mutex = new System.Threading.Mutex(false, strSnapShotName);
+			mutex ??= new System.Threading.Mutex(false, strSnapShotName);
 			// A zero timeout only probes: if the mutex is acquired it is released at once, so this
 			// instance never keeps it.
 			if (true == mutex.WaitOne(0, false))
@@ -258,7 +258,10 @@ namespace CommMain.Camera
 			if (true == mutex.WaitOne(0, false))
 			{
 				mutex.ReleaseMutex();
-				this.TakeSnap.IsEnabled = true;
+				if (!bUsingCam)
+				{
+					this.TakeSnap.IsEnabled = true;
+				}
 				this.timer.Enabled = false;
 			}
 		}
@@ -279,14 +282,14 @@ namespace CommMain.Camera
 			Action act = null;
 			for (; ; )
 			{
-				// Assumed true before each pass; the dispatched callback clears it when a frame
-				// cannot be drawn, so the next pass sleeps.
+				// Assumed true before each pass; the callback, which the worker waits for, clears
+				// it when a frame is not drawn, so this pass sleeps.
 				bCreateBitmap = true;
 				if (CamStartState && CamBitmap.GetIns().GetCurrentBuffer(true))
 				{
 					// ApplicationIdle keeps frame drawing behind input and layout, so a slow
 					// camera does not freeze the window.
-					CamImage.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle,
+					CamImage.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle,
 									(act = () =>
 									{
 										// Frames are skipped while the main window is minimized to
@@ -297,6 +300,10 @@ namespace CommMain.Camera
 											{
 												bCreateBitmap = false;
 											}
+										}
+										else
+										{
+											bCreateBitmap = false;
 										}
 										return;	//lambda expression
 									}));
@@ -533,7 +540,9 @@ namespace CommMain.Camera
 
 		private void TakeSnap_Click(object sender, RoutedEventArgs e)
 		{
-			this.changedSize = (CommLibs.Camera.CamBoxItems)SizeCombo.SelectedItem;
+			// Without a selection (registered size not listed) the registered size, at which the
+			// camera runs, is taken.
+			this.changedSize = (CommLibs.Camera.CamBoxItems)SizeCombo.SelectedItem ?? new CommLibs.Camera.CamBoxItems(CamBitmap.GetIns().GetRegWidth(), CamBitmap.GetIns().GetRegHeight());
 			// Four bytes per pixel plus 100 spare bytes; 640 x 480 gives 1,228,900.
 			int nBuffSize = changedSize.Width * changedSize.Height * 4 + 100;
 
@@ -572,6 +581,7 @@ namespace CommMain.Camera
 			}
 			catch (Exception)
 			{
+				mainWindow.IsEnabled = true;
 				this.TakeSnap.IsEnabled = false;
 			}
 			// Reselects the registered size without the restart the selection handler would

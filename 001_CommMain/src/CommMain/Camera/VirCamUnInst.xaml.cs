@@ -66,7 +66,9 @@ namespace CommMain.Camera
                 System.Threading.Thread.Sleep(500);
                 if(!vCamInst.UnInstall())
                 {
-                    NowBtn.IsEnabled = false;
+                    // The failed button stays disabled; the others let the user go on.
+                    LatBtn.IsEnabled = true;
+                    CanBtn.IsEnabled = true;
                 }
             }
             vCamInst.RestartClear();
