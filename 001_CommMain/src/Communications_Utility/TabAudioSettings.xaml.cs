@@ -252,11 +252,11 @@ namespace Communications_Utility
 
                     // +1
                     psi.Arguments = "control EVRITRA.TPKNRSVC 129";
-                    Process.Start(psi);
+                    using (Process.Start(psi)) { }
 
                     // +2
                     psi.Arguments = "control EVRITRA.TPKNRSVC 134";
-                    Process.Start(psi);
+                    using (Process.Start(psi)) { }
                 }
                 catch (Exception)
                 {
@@ -273,7 +273,7 @@ namespace Communications_Utility
                     psi.FileName = "sc.exe";
                     // Turning it off needs only the single code 130.
                     psi.Arguments = "control EVRITRA.TPKNRSVC 130";
-                    Process.Start(psi);
+                    using (Process.Start(psi)) { }
                 }
                 catch (Exception)
                 {
@@ -554,7 +554,7 @@ namespace Communications_Utility
 
                     // +1
                     psi.Arguments = "control EVRITRA.TPKNRSVC 160";
-                    Process.Start(psi);
+                    using (Process.Start(psi)) { }
                 }
                 catch (Exception)
                 {
@@ -570,7 +570,7 @@ namespace Communications_Utility
                     psi.WindowStyle = ProcessWindowStyle.Hidden;
                     psi.FileName = "sc.exe";
                     psi.Arguments = "control EVRITRA.TPKNRSVC 161";
-                    Process.Start(psi);
+                    using (Process.Start(psi)) { }
                 }
                 catch (Exception)
                 {
@@ -656,13 +656,24 @@ namespace Communications_Utility
             }
             else // Check is service existed
             {
-                // Status throws InvalidOperationException if the service is not installed, and
-                // nothing here catches it.
+                // Status throws InvalidOperationException if the service is not installed; the
+                // section is hidden then too.
                 ServiceController sc = new ServiceController("EVRITRA.MICMUTE");
-                if (sc.Status != ServiceControllerStatus.Running)
+                try
+                {
+                    if (sc.Status != ServiceControllerStatus.Running)
+                    {
+                        MicrophoneMuteButtonSettings.Visibility = Visibility.Hidden;
+                        return;
+                    }
+                }
+                catch (InvalidOperationException)
                 {
                     MicrophoneMuteButtonSettings.Visibility = Visibility.Hidden;
-                    return;
+                }
+                finally
+                {
+                    sc.Dispose();
                 }
             }
         }
@@ -689,7 +700,7 @@ namespace Communications_Utility
                 {
                     // +1
                     psi.Arguments = "control EVRITRA.MICMUTE 129";
-                    Process.Start(psi);
+                    using (Process.Start(psi)) { }
                 }
                 else
                 {

@@ -88,9 +88,11 @@ namespace Communications_Utility
 
         private void Page_Unloaded(object sender, RoutedEventArgs e)
         {
-            // The timer is stopped before the interfaces close so no tick reads from a closed
-            // camera; if closing fails, the size list and preview are left as they are.
+            // The timer is stopped and its handler removed before the interfaces close so no
+            // tick reads from a closed camera and the next load adds it once; if closing fails,
+            // the size list and preview are left as they are.
             timer.Enabled = false;
+            timer.Tick -= eh;
             uint result = CommDllClass.CloseInterfaces();
             if (result != S_OK)
                 return;
@@ -98,7 +100,6 @@ namespace Communications_Utility
             SnapShotSizeComb.Items.Clear();
 
             CommCameraStaticClass.UnInitCameraPreview();
-            timer.Tick -= eh;
         }
 
         /* Initializing contrast slider */
@@ -299,6 +300,8 @@ namespace Communications_Utility
 
         private void TakeSnapShotButton_Loaded(object sender, RoutedEventArgs e)
         {
+            if (mutex != null)
+                mutex.Close();
             mutex = new System.Threading.Mutex(false, strSnapShotName);
 
             // A zero timeout only probes the named mutex: if it is free, no other snapshot
@@ -344,6 +347,7 @@ namespace Communications_Utility
                 // longer keeps it open while the snapshot program runs.
                 mutex.Close();
                 process.WaitForExit();
+                process.Close();
                 // After the snapshot program exits, the camera is reinitialized from scratch and
                 // the size list rebuilt, because the interfaces were closed before launch.
                 Thread.Sleep(100);
@@ -359,6 +363,15 @@ namespace Communications_Utility
             catch (System.Exception)
             {
                 this.TakeSnapShotButton.IsEnabled = false;
+                // Past the disabling, the camera had been closed for the snapshot program: the
+                // window, the camera and the timer come back as after it.
+                if (!mainwindow.IsEnabled)
+                {
+                    mainwindow.IsEnabled = true;
+                    this.SnapShotSizeComb.Items.Clear();
+                    CameraInitializeLoad();
+                    timer.Enabled = true;
+                }
             }
         }
 

@@ -235,11 +235,13 @@ namespace Communications_Utility
             Point screen = PointToScreen(screen_ratio);
             System.Drawing.Point screen_point = new System.Drawing.Point((int)screen.X, (int)screen.Y);
             System.Drawing.Rectangle wa = Screen.GetWorkingArea(screen_point);
+            // The maximized position is relative to the monitor's own origin.
+            System.Drawing.Rectangle monitor = Screen.GetBounds(screen_point);
 
             mmi.ptMaxSize.x = wa.Width;
             mmi.ptMaxSize.y = wa.Height;
-            mmi.ptMaxPosition.x = wa.X;
-            mmi.ptMaxPosition.y = wa.Y;
+            mmi.ptMaxPosition.x = wa.X - monitor.X;
+            mmi.ptMaxPosition.y = wa.Y - monitor.Y;
 
             Marshal.StructureToPtr(mmi, lParam, false);//put the struct back into class
 
@@ -353,6 +355,7 @@ namespace Communications_Utility
                     tp.Arguments = " " + "/SELECT";
                     System.Diagnostics.Process g_UltraProcess = Process.Start(tp);
                     g_UltraProcess.WaitForExit();
+                    g_UltraProcess.Close();
                 }
                 catch (Exception)
                 {
