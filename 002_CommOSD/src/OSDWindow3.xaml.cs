@@ -58,6 +58,9 @@ namespace CommOSD {
 				if (!CamBitmap.GetIns().CreateMemory()) {
 					isCamera = false;
 				}
+			}
+			// Without the frame memory the camera counts as absent, as in the main window.
+			if (isCamera) {
 				if (camMute.IsSupport()) {
 					// nls is created only here. The mute click handler reads it, and it can run
 					// only when mute support kept the button visible.
@@ -362,7 +365,8 @@ namespace CommOSD {
 				if (farBeam.SetBeam()) {
 					radioState = BEAM;
 				} else {
-					radioState = BEAM;
+					// On failure the radios are read again from the driver.
+					MicRadioState();
 				}
 			}
 		}
@@ -372,7 +376,8 @@ namespace CommOSD {
 				if (farBeam.SetNormal()) {
 					radioState = NORMAL;
 				} else {
-					radioState = NORMAL;
+					// On failure the radios are read again from the driver.
+					MicRadioState();
 				}
 			}
 		}
@@ -382,7 +387,8 @@ namespace CommOSD {
 				if (farBeam.SetFar()) {
 					radioState = FAR;
 				} else {
-					radioState = FAR;
+					// On failure the radios are read again from the driver.
+					MicRadioState();
 				}
 			}
 		}
@@ -392,7 +398,8 @@ namespace CommOSD {
 				if (farBeam.SetVR()) {
 					radioState = VR;
 				} else {
-					radioState = VR;
+					// On failure the radios are read again from the driver.
+					MicRadioState();
 				}
 			}
 		}

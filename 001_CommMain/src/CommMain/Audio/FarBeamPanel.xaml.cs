@@ -341,7 +341,7 @@ namespace CommMain.Audio
                 }
                 else
                 {
-                    // The driver kept its mode: the panel is read again from it.
+                    // On failure the panel is read again from the driver.
                     Initialize();
                 }
             }
@@ -374,7 +374,7 @@ namespace CommMain.Audio
                 }
                 else
                 {
-                    // The driver kept its mode: the panel is read again from it.
+                    // On failure the panel is read again from the driver.
                     Initialize();
                 }
             }
@@ -407,7 +407,7 @@ namespace CommMain.Audio
                 }
                 else
                 {
-                    // The driver kept its mode: the panel is read again from it.
+                    // On failure the panel is read again from the driver.
                     Initialize();
                 }
             }
