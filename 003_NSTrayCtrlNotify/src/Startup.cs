@@ -103,15 +103,23 @@ namespace NSTrayCtrlNotify
             {
                 if (process.Id != current.Id)
                 {
-                    if (process.MainModule.FileName == null && current.MainModule.FileName == null)
+                    try
                     {
-                        return null;
+                        if (process.MainModule.FileName == null && current.MainModule.FileName == null)
+                        {
+                            return null;
+                        }
+                        // This compares full paths case-insensitively, so a same-named executable from
+                        // another folder is not treated as a previous instance.
+                        if (System.String.Compare(process.MainModule.FileName, current.MainModule.FileName, true) == 0)
+                        {
+                            return process;
+                        }
                     }
-                    // This compares full paths case-insensitively, so a same-named executable from
-                    // another folder is not treated as a previous instance.
-                    if (System.String.Compare(process.MainModule.FileName, current.MainModule.FileName, true) == 0)
+                    catch (System.ComponentModel.Win32Exception)
                     {
-                        return process;
+                        // Another user's or session's process: its module cannot be read, and it
+                        // is not this session's instance.
                     }
                 }
             }
