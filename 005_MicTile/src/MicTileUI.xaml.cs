@@ -149,10 +149,10 @@ namespace MicTile
                             return;
                         }
                     }
-                    else
-                    {
-                        MicModeImg.IsEnabled = false;
-                    }
+                }
+                else
+                {
+                    MicModeImg.IsEnabled = false;
                 }
             }
         }
@@ -239,15 +239,8 @@ namespace MicTile
                     }
                     else
                     {
-                        radioState = BEAM;
-                        if (isCamANDVirCam)
-                        {
-                            ImageUtilities.setImage(ref MicModeImg, MicTile.Properties.Resources.Mic1);
-                        }
-                        else
-                        {
-                            ImageUtilities.setImage(ref MicModeImg, MicTile.Properties.Resources.MicAutoOFF1);
-                        }
+                        // On failure the mode and its image are read again from the device.
+                        UserControl_Loaded(this, null);
                     }
                 }
             }
@@ -282,15 +275,8 @@ namespace MicTile
                     }
                     else
                     {
-                        radioState = NORMAL;
-                        if (isCamANDVirCam)
-                        {
-                            ImageUtilities.setImage(ref MicModeImg, MicTile.Properties.Resources.Mic2);
-                        }
-                        else
-                        {
-                            ImageUtilities.setImage(ref MicModeImg, MicTile.Properties.Resources.MicAutoOFF2);
-                        }
+                        // On failure the mode and its image are read again from the device.
+                        UserControl_Loaded(this, null);
                     }
                 }
             }
@@ -323,15 +309,8 @@ namespace MicTile
                     }
                     else
                     {
-                        radioState = FAR;
-                        if (isCamANDVirCam)
-                        {
-                            ImageUtilities.setImage(ref MicModeImg, MicTile.Properties.Resources.Mic3);
-                        }
-                        else
-                        {
-                            ImageUtilities.setImage(ref MicModeImg, MicTile.Properties.Resources.MicAutoOFF3);
-                        }
+                        // On failure the mode and its image are read again from the device.
+                        UserControl_Loaded(this, null);
                     }
                 }
             }
