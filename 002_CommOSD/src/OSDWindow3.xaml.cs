@@ -65,9 +65,9 @@ namespace CommOSD {
 					// nls is created only here. The mute click handler reads it, and it can run
 					// only when mute support kept the button visible.
 					nls = new NlsData();
-					if (camMute.CurrentState == 1u) {
+					if (camMute.CurrentState == ON) {
 						CamMuteBtn.Content = nls["IDS_SHOWCAM_WPF"];
-					} else if (camMute.CurrentState == 0u) {
+					} else if (camMute.CurrentState == OFF) {
 						CamMuteBtn.Content = nls["IDS_HIDECAM_WPF"];
 					} else {
 						// A state other than 0 or 1 leaves the button's text unknown, so it is
@@ -280,9 +280,9 @@ namespace CommOSD {
 		//カメラのMute制御
 		private void CamMuteBtn_Click(object sender, RoutedEventArgs e) {
 			if (camMute.OnOff()) {
-				if (camMute.CurrentState == 1u) {
+				if (camMute.CurrentState == ON) {
 					CamMuteBtn.Content = nls["IDS_SHOWCAM_WPF"];
-				} else if (camMute.CurrentState == 0u) {
+				} else if (camMute.CurrentState == OFF) {
 					CamMuteBtn.Content = nls["IDS_HIDECAM_WPF"];
 				} else {
 					CamMuteBtn.IsEnabled = false;

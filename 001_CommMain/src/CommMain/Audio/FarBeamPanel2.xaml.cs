@@ -261,7 +261,7 @@ namespace CommMain.Audio
                 radioState = 0xFF;
 
                 // 音声認識実行中の場合
-                if (AutoOptNuanceCheck.IsChecked == true && nuance.GetNuanceState() == 1)  // 音声認識実行中
+                if (AutoOptNuanceCheck.IsChecked == true && nuance.GetNuanceState() == LISTEN)  // 音声認識実行中
                 {
                     // 自動遠達モード用音声認識画像
                     MicImg.Source = autoMicVoiceRecImg;
@@ -604,7 +604,7 @@ namespace CommMain.Audio
             {
                 // A result of 1 means recognition is active; the radio group is locked and the
                 // message shown for as long as it stays 1.
-                if (nuance.GetNuanceState() == 1)  // 音声認識実行中
+                if (nuance.GetNuanceState() == LISTEN)  // 音声認識実行中
                 {
                     // ラジオボタンを隠す
                     OptRadioStack.IsEnabled = false;
