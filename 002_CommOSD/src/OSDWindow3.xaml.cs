@@ -246,8 +246,7 @@ namespace CommOSD {
 
 		//カメラの起動制御
 		private void StartCamera(uint regWidth, uint regHeight) {
-			bool cond = CamBitmap.GetIns().StartCamera(CamGrid.Width, CamGrid.Height, regWidth, regHeight);
-			if (cond) {
+			if (CamBitmap.GetIns().StartCamera(CamGrid.Width, CamGrid.Height, regWidth, regHeight)) {
 				CamGrid.Background = black;
 				AnotherCamText.Visibility = System.Windows.Visibility.Collapsed;
 				// gap is the grid width the scaled image leaves unused, and the button row moves

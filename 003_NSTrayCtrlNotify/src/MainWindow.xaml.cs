@@ -30,8 +30,7 @@ namespace NSTrayCtrlNotify
         #region Construction, start, stop, and show
         public MainWindow()
         {			
-			uint iState = 1;
-            DllInvoke.SetTrayNotifyState(iState);
+            DllInvoke.SetTrayNotifyState(1);
             slideNotifyWnd = new NotifierWindow();            
             slideNotifyWnd.HiddenEvent += NotifierIsHidden;
             InitializeComponent();

@@ -51,14 +51,12 @@ namespace NSTrayCtrlNotify
         /// </summary>
         private void NoShowCheck_Checked(object sender, RoutedEventArgs e)
         {
-            uint bRet = 0x00000001;
-            DllInvoke.SetTrayNotifyState(bRet);
+            DllInvoke.SetTrayNotifyState(1);
         }
 
         private void NoShowCheck_Unchecked(object sender, RoutedEventArgs e)
         {
-            uint bRet = 0x00000000;
-            DllInvoke.SetTrayNotifyState(bRet);
+            DllInvoke.SetTrayNotifyState(0);
         }
 
         /// <summary>

@@ -20,7 +20,6 @@ namespace CommMain.Othres
         {           
             UIntPtr hiveMachine = (UIntPtr)0x80000002u; // HKEY_LOCAL_MACHINE
 
-            string verson = string.Empty;
             StringBuilder szBuffer = new StringBuilder(1024);
             // nSize starts at the buffer capacity, 1024, and is passed by reference with the
             // buffer to the reader.
@@ -31,11 +30,10 @@ namespace CommMain.Othres
                 "DisplayVersion",
                     szBuffer, ref nSize);
 
-            verson = szBuffer.ToString();
             // On a failed read the Version text keeps its XAML content.
             if (bResult == true)
             {
-                Version.Text += " " + verson;
+                Version.Text += " " + szBuffer;
             }
         }
 

@@ -380,7 +380,7 @@ namespace CommMain
             // 0.2 is the final dimming level. Opacity is never raised above it.
             if (DeactiveInnerFrame.Opacity >= 0.2)
             {
-                deactivateTimer!.Stop();
+                deactivateTimer.Stop();
             }
         }
 

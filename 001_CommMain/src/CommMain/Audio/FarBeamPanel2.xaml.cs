@@ -202,8 +202,7 @@ namespace CommMain.Audio
                 // unchecked.
                 if (DllInvoke.GetBiosID(biosid))
                 {
-                    String kid = biosid.ToString();
-                    if (kid == "JI")
+                    if (biosid.ToString() == "JI")
                     {
                         AutoBeamCheck.Visibility = Visibility.Collapsed;
                     }

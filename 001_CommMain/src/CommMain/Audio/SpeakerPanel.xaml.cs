@@ -240,7 +240,7 @@ namespace CommMain.Audio
         private void PlayTest_Click ( Object sender, RoutedEventArgs e)
         {
             // Check the sound file name.
-            if ( !File.Exists ( currentSoundFile.ToString() ) )
+            if ( !File.Exists ( currentSoundFile ) )
             {
                 PlayTest.IsEnabled = false;
                 return;
@@ -254,7 +254,7 @@ namespace CommMain.Audio
             }
             else
             {                
-                player = new SoundPlayer ( currentSoundFile.ToString() );
+                player = new SoundPlayer ( currentSoundFile );
                 player.Play();
                 this.StartTimer();
             }

@@ -279,7 +279,6 @@ namespace CommMain.Camera
 
 		private void CamWorker_DoWork(object sender, DoWorkEventArgs e)
 		{
-			Action act = null;
 			for (; ; )
 			{
 				// Assumed true before each pass; the callback, which the worker waits for, clears
@@ -290,7 +289,7 @@ namespace CommMain.Camera
 					// ApplicationIdle keeps frame drawing behind input and layout, so a slow
 					// camera does not freeze the window.
 					CamImage.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.ApplicationIdle,
-									(act = () =>
+									new Action(() =>
 									{
 										// Frames are skipped while the main window is minimized to
 										// save drawing work.
@@ -506,8 +505,8 @@ namespace CommMain.Camera
 		    for (i = 0; i < slider.Length; i++)
 			{
 				slider[i].Visibility = Visibility.Hidden;
-				slider[i].Maximum = (double)lMaxAray[i];
-				slider[i].Minimum = (double)lMinAray[i];
+				slider[i].Maximum = lMaxAray[i];
+				slider[i].Minimum = lMinAray[i];
 				bslider = false;
 				slider[i].Value = tunAray[i];
 				bslider = true;
