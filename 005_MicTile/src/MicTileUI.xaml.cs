@@ -161,7 +161,7 @@ namespace MicTile
         /// Acts only when the automatic quarter is offered and automatic mode is not already
         /// active. Any failure is swallowed and leaves the mode unchanged.
         /// </summary>
-        private void setSwitch0()
+        private void setSwitchAuto()
         {
             try
             {
@@ -210,7 +210,7 @@ namespace MicTile
             }
         }
 
-        private void setSwitch1()
+        private void setSwitchBeam()
         {
             try
             {
@@ -221,8 +221,8 @@ namespace MicTile
                     if (farBeam.SetBeam())
                     {
                         // Automatic mode is switched off only after the new mode has been set and
-                        // only when it was the active one. setSwitch2 and setSwitch3 follow the
-                        // same order.
+                        // only when it was the active one. setSwitchNormal and setSwitchFar follow
+                        // the same order.
                         if (radioState == AUTO)
                         {
                             autoFarBeam.Off();
@@ -249,7 +249,7 @@ namespace MicTile
             }
         }
 
-        private void setSwitch2()
+        private void setSwitchNormal()
         {
             try
             {
@@ -285,7 +285,7 @@ namespace MicTile
             }
         }
 
-        private void setSwitch3()
+        private void setSwitchFar()
         {
             try
             {
@@ -350,19 +350,19 @@ namespace MicTile
                     Point p = e.GetPosition(this);
                     if (p.X < this.ActualWidth / 4)
                     {
-                        setSwitch0();
+                        setSwitchAuto();
                     }
                     else if (p.X >= this.ActualWidth / 4 && p.X < this.ActualWidth * 2 / 4)
                     {
-                        setSwitch1();
+                        setSwitchBeam();
                     }
                     else if (p.X >= this.ActualWidth * 2 / 4 && p.X < this.ActualWidth * 3 / 4)
                     {
-                        setSwitch2();
+                        setSwitchNormal();
                     }
                     else
                     {
-                        setSwitch3();
+                        setSwitchFar();
                     }
                     e.Handled = true;
                 }

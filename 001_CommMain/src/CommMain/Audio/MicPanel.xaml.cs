@@ -21,7 +21,7 @@ namespace CommMain.Audio
         private readonly KeyNoiseSup keyNoise = new();
         private readonly LowMic lowMic = new();
         private readonly BackgroundWorker worker = new();
-        private bool flg;
+        private bool userChange;
         private bool load;
 
         Action<Object, RoutedPropertyChangedEventArgs<double>>? micSlider_ValueChanged;
@@ -117,9 +117,9 @@ namespace CommMain.Audio
         private void MicSlider_ValueChanged(Object sender,
             RoutedPropertyChangedEventArgs<System.Double> e)
         {
-            // flg is false while GetCurrentVolume sets the slider in code, so reading the volume
-            // does not write it straight back.
-            if (flg == false)
+            // userChange is false while GetCurrentVolume sets the slider in code, so reading the
+            // volume does not write it straight back.
+            if (userChange == false)
             {
                 return;
             }
@@ -143,11 +143,11 @@ namespace CommMain.Audio
         {
             if (vol.GetCurrentVolume())
             {
-                flg = false;
+                userChange = false;
                 MicSlider.IsEnabled = true;
-                // Setting Value here raises ValueChanged, which flg turns into a no-op.
+                // Setting Value here raises ValueChanged, which userChange turns into a no-op.
                 MicSlider.Value = vol.CurrentVolume;
-                flg = true;
+                userChange = true;
             }
             else
             {

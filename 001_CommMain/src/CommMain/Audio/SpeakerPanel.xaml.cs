@@ -35,8 +35,8 @@ namespace CommMain.Audio
         // Brackground worker thread
         private readonly BackgroundWorker worker = new BackgroundWorker();
         
-        // Change flag
-        private bool flg;
+        // True while the slider is moved by the user
+        private bool userChange;
 
         // Load flag
         private bool load;
@@ -175,7 +175,7 @@ namespace CommMain.Audio
         {
             // The flag is cleared while the poll writes the system volume into the slider, so only
             // user drags are pushed back to the system.
-            if ( !flg ) return;
+            if ( !userChange ) return;
 
             if ( !vol.SetVolume ( (Single) SpeakerSlider.Value))
             {
@@ -197,11 +197,11 @@ namespace CommMain.Audio
             {
                 // Clearing the flag first keeps this programmatic Value change from being sent
                 // back through SetVolume.
-                flg = false;
+                userChange = false;
                 SpeakerSlider.IsEnabled = true;
                 PlayTest.IsEnabled = currentSoundFile != null;
                 SpeakerSlider.Value = vol.CurrentVolume;
-                flg = true;
+                userChange = true;
             }
             else
             {

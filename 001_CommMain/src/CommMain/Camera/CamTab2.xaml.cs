@@ -62,7 +62,7 @@ namespace CommMain.Camera
 		/// the user's values; a failed start reloads them every time.
 		/// </summary>
 		private bool btune;
-		private int clMin, clMax, clDelta, clDefault, constrast;
+		private int clMin, clMax, clDelta, clDefault, contrast;
 		private int blMin, blMax, blDelta, blDefault, brightness;
 		private int slMin, slMax, slDelta, slDefault, saturation;
 
@@ -451,7 +451,7 @@ namespace CommMain.Camera
 
 		private void ResetButton_Click(object sender, RoutedEventArgs e)
 		{
-			if (CamBitmap.GetIns().ContrastInit(ref clMin, ref clMax, ref clDelta, ref clDefault, ref constrast))
+			if (CamBitmap.GetIns().ContrastInit(ref clMin, ref clMax, ref clDelta, ref clDefault, ref contrast))
 			{
 				this.ContrastSlider.Value = clDefault;
 			}
@@ -482,7 +482,7 @@ namespace CommMain.Camera
 		/// </summary>
 		private void CamTuneInit()
 		{
-			if (!CamBitmap.GetIns().ContrastInit(ref clMin, ref clMax, ref clDelta, ref clDefault, ref constrast))
+			if (!CamBitmap.GetIns().ContrastInit(ref clMin, ref clMax, ref clDelta, ref clDefault, ref contrast))
 			{
 				this.ContrastSlider.IsEnabled = false;
 			}
@@ -499,7 +499,7 @@ namespace CommMain.Camera
 		    slider   = new System.Windows.Controls.Slider[] { this.ContrastSlider, this.BrightnessSlider, this.SaturationSlider };
 		    lMaxAray = new int[] { clMax, blMax, slMax };
 		    lMinAray = new int[] { clMin, blMin, slMin };
-		    tunAray  = new int[] { constrast, brightness, saturation };
+		    tunAray  = new int[] { contrast, brightness, saturation };
 
 		    int i;
 		    for (i = 0; i < slider.Length; i++)
@@ -585,11 +585,11 @@ namespace CommMain.Camera
 			}
 			// Reselects the registered size without the restart the selection handler would
 			// trigger, since the camera restarts just below.
-			SeletctCombo();
+			SelectCombo();
 			ReStartCamera(CamBitmap.GetIns().GetRegWidth(), CamBitmap.GetIns().GetRegHeight());
 		}
 
-		private void SeletctCombo()
+		private void SelectCombo()
 		{
 			string selectItem = CamBitmap.GetIns().GetRegWidth() + " X " + CamBitmap.GetIns().GetRegHeight();
 			for (int i = 0; i < SizeCombo.Items.Count; i++)

@@ -107,9 +107,9 @@ namespace CommMain.Options
             try
             {
                 // Check the fn key manager or hotkey service is in use.
-                int count = (int) Registry.GetValue( "HKEY_CURRENT_USER\\SOFTWARE\\EVRITRA\\COMMUTIL", "HotkeyRunOnce", 0 );
+                int hotkeyRunOnce = (int) Registry.GetValue( "HKEY_CURRENT_USER\\SOFTWARE\\EVRITRA\\COMMUTIL", "HotkeyRunOnce", 0 );
 
-                if (count == 1)
+                if (hotkeyRunOnce == 1)
                 {
                     this.FnKyePanel.Visibility = System.Windows.Visibility.Visible;
                     if (!fnKey.IsCamMuteSupport())
