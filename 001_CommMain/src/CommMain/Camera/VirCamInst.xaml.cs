@@ -12,7 +12,7 @@ using CommLibs.Common;
 namespace CommMain.Camera
 {
 	/// <summary>
-	/// VirCamInst.xaml ¿¡ ´ëÇÑ »óÈ£ ÀÛ¿ë ³í¸® ÆÄÀÏÀÔ´Ï´Ù.
+	/// VirCamInst.xaml 에 대한 상호 작용 논리 파일입니다.
 	/// </summary>
 	public partial class VirCamInst : Window
 	{
@@ -29,7 +29,7 @@ namespace CommMain.Camera
 		private readonly MainWindow mainWindow;
 
 		/// <summary>
-		/// »ý¼ºÀÚ
+		/// 생성자
 		/// </summary>
 		/// <param name="mainWindow"></param>
 		public VirCamInst(MainWindow mainWindow)
@@ -46,7 +46,7 @@ namespace CommMain.Camera
 		}
 
 		/// <summary>
-		/// Now ¹öÆ°¿¡ ´ëÇÑ »óÈ£ ÀÛ¿ëÀ» ó¸® ÀÛ¼ºÇÑ´Ù.
+		/// Now 버튼에 대한 상호 작용을 처리 작성한다.
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
@@ -74,7 +74,7 @@ namespace CommMain.Camera
 		}
 
 		/// <summary>
-		/// later ¹öÆ°¿¡ ´ëÇÑ »óÈ£ ÀÛ¿ëÀ» ó¸® ÀÛ¼ºÇÑ´Ù.
+		/// later 버튼에 대한 상호 작용을 처리 작성한다.
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
@@ -92,9 +92,9 @@ namespace CommMain.Camera
 			Close();
 		}
 
-		#region ¸¶¿ì½º ¿À¹ö, ¸®ÇÁÆ®¿¡ ´ëÇÑ Ã³¸®
+		#region 마우스 오버, 리프트에 대한 처리
 		/// <summary>
-		/// ¸¶¿ì½º°¡ Now ¹öÆ°¿¡ ÁøÀÔÇÒ °æ¿ì Ã³¸®ÇÑ´Ù.
+		/// 마우스가 Now 버튼에 진입할 경우 처리한다.
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
@@ -110,7 +110,7 @@ namespace CommMain.Camera
 		}
 
 		/// <summary>
-		/// ¸¶¿ì½º°¡ Later ¹öÆ°¿¡ ÁøÀÔÇÒ °æ¿ì Ã³¸®ÇÑ´Ù.
+		/// 마우스가 Later 버튼에 진입할 경우 처리한다.
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
@@ -124,7 +124,7 @@ namespace CommMain.Camera
 		}
 
 		/// <summary>
-		/// ¸¶¿ì½º°¡ Now ¹öÆ°¿¡¼­ ³ª°¥ ¶§ Ã³¸®ÇÑ´Ù.
+		/// 마우스가 Now 버튼에서 나갈 때 처리한다.
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
@@ -134,7 +134,7 @@ namespace CommMain.Camera
 		}
 
 		/// <summary>
-		/// ¸¶¿ì½º°¡ Later ¹öÆ°¿¡¼­ ³ª°¥ ¶§ Ã³¸®ÇÑ´Ù.
+		/// 마우스가 Later 버튼에서 나갈 때 처리한다.
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>

@@ -6,7 +6,7 @@ using CommLibs;
 namespace CommMain.Options
 {
 	/// <summary>
-	/// TrayIconPanel.xaml ¿¡ ´ëÇÑ »óÈ£ ÀÛ¿ë ³í¸® ÆÄÀÏÀÔ´Ï´Ù.
+	/// TrayIconPanel.xaml 에 대한 상호 작용 논리 파일입니다.
 	/// </summary>
 	public partial class TrayIconPanel : UserControl
 	{
@@ -29,7 +29,7 @@ namespace CommMain.Options
 		}
 
 		/// <summary>
-		/// À¯Àú ÄÁÆ®·Ñ ·Îµù Çàµ¿¿¡ ´ëÇÑ µ¿ÀÛ ÀÛ¼ºÇÑ´Ù.
+		/// 유저 컨트롤 로딩 행동에 대한 동작 작성한다.
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
@@ -73,7 +73,7 @@ namespace CommMain.Options
 		}
 
 		/// <summary>
-		/// Æ®·¹ÀÌ¾ÆÀÌÄÜ Ã¼Å©¹Ú½º Å¬¸¯ÀÌº¥Æ® Ã³¸®
+		/// 트레이아이콘 체크박스 클릭이벤트 처리
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
@@ -86,7 +86,7 @@ namespace CommMain.Options
 		}
 
 		/// <summary>
-		/// ÆË¾÷Ã¢ Ã¼Å©¹Ú½º Å¬¸¯ÀÌº¥Æ® Ã³¸®
+		/// 팝업창 체크박스 클릭이벤트 처리
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
