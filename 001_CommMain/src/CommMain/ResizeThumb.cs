@@ -29,7 +29,7 @@ namespace CommMain
 			bool left = IsLeft, right = IsRight, top = IsTop, bottom = IsBottom;
 			HorizontalAlignment = left ? HorizontalAlignment.Left : right ? HorizontalAlignment.Right : HorizontalAlignment.Stretch;
 			VerticalAlignment = top ? VerticalAlignment.Top : bottom ? VerticalAlignment.Bottom : VerticalAlignment.Stretch;
-			bool corner = (int)position >= (int)Positions.LeftTop;
+			bool corner = position >= Positions.LeftTop;
 			if (left || right)
 				Width = corner ? CORNER : EDGE;
 			if (top || bottom)
